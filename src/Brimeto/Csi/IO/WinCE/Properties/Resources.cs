@@ -1,3 +1,4 @@
+using System.CodeDom.Compiler;
 using System.ComponentModel;
 using System.Globalization;
 using System.Resources;
