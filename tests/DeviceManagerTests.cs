@@ -76,18 +76,6 @@ namespace Brimeto.Csi.IO.WinCE.Tests
         }
 
         [Fact]
-        public void PairedDevicesWithoutSerialPortsKeyGetPortOne()
-        {
-            AddDevice("device", "0012ab345678", "Printer");
-            var manager = new DeviceManager();
-            var devices = Listen(manager, LinkType.BluetoothPaired);
-
-            manager.StartDiscovery();
-
-            Assert.Equal(new[] { "Printer 0012ab345678 1" }, devices);
-        }
-
-        [Fact]
         public void PairedDevicesFromActiveSyncAndModemAreReportedOnceWithTheActiveSyncEntry()
         {
             AddDevice("device\\activesync", "0012ab345678", "Sync");
@@ -115,7 +103,7 @@ namespace Brimeto.Csi.IO.WinCE.Tests
         }
 
         [Fact]
-        public void RadioOffReportsThePairedDevicesThenThrows()
+        public void RadioOffReportsThePairedDevicesWithoutSerialPortsKeyThenThrows()
         {
             AddDevice("device", "0012ab345678", "Printer");
             Environment.SetEnvironmentVariable("BTDRT_DEVICES", Path.Combine(Folder, "missing.txt"));
