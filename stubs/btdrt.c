@@ -22,6 +22,13 @@ typedef struct
     uint8_t page_scan_repetition_mode;
 } BthInquiryResult;
 
+/* Opens the file of the radios in range; NULL when BTDRT_DEVICES is unset or unreadable. */
+static FILE *open_radios(void)
+{
+    const char *path = getenv("BTDRT_DEVICES");
+    return path ? fopen(path, "r") : NULL;
+}
+
 /* Reads the next radio of the file: its address and, in line, its name. 0 at the end. */
 static int next_radio(FILE *file, char *line, int size, uint64_t *ba, char **name)
 {
@@ -43,8 +50,7 @@ static int next_radio(FILE *file, char *line, int size, uint64_t *ba, char **nam
 int BthPerformInquiry(uint32_t lap, uint8_t length, uint8_t num_responses, uint32_t cBuffer,
                       uint32_t *pcDiscoveredDevices, BthInquiryResult *inquiryList)
 {
-    const char *path = getenv("BTDRT_DEVICES");
-    FILE *file = path ? fopen(path, "r") : NULL;
+    FILE *file = open_radios();
     char line[1024], *name;
     uint64_t ba;
     uint32_t count = 0;
@@ -63,8 +69,7 @@ int BthPerformInquiry(uint32_t lap, uint8_t length, uint8_t num_responses, uint3
 /* Writes the name of the radio at *pba as UTF-16, with its terminating zero. */
 int BthRemoteNameQuery(uint64_t *pba, uint32_t cBuffer, uint32_t *pcRequired, uint16_t *szString)
 {
-    const char *path = getenv("BTDRT_DEVICES");
-    FILE *file = path ? fopen(path, "r") : NULL;
+    FILE *file = open_radios();
     char line[1024], *name;
     uint64_t ba;
     int found = 0;

@@ -58,7 +58,7 @@ namespace Brimeto.Csi.IO.WinCE
                 var name = new StringBuilder(MaxNameLength);
                 uint required;
                 var nameRead = BthRemoteNameQuery(ref address, (uint)name.Capacity, out required, name) == 0;
-                devices.Add(new BluetoothDevice(nameRead ? name.ToString() : null, results[i].ba.ToString("x12"), LinkType.BluetoothScan));
+                devices.Add(new BluetoothDevice(nameRead ? name.ToString() : null, address.ToString("x12"), LinkType.BluetoothScan));
             }
             return devices;
         }
