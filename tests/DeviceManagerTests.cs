@@ -65,14 +65,16 @@ namespace Brimeto.Csi.IO.WinCE.Tests
         {
             AddDevice("device", "0012ab345678", "Printer");
             AddDevice("device", "00aabbccddee", "Scale");
+            AddDevice("device", "headset", "Headset");
             MapPort("12AB345678", "COM5\0");
             MapPort("001122334455", "COM7");
+            MapPort("spare", "COM8");
             var manager = new DeviceManager();
             var devices = Listen(manager, LinkType.BluetoothPaired);
 
             manager.StartDiscovery();
 
-            Assert.Equal(new[] { "Printer 0012ab345678 5", "Scale 00aabbccddee 1" }, devices.OrderBy(d => d));
+            Assert.Equal(new[] { "Headset headset 1", "Printer 0012ab345678 5", "Scale 00aabbccddee 1" }, devices.OrderBy(d => d));
         }
 
         [Fact]

@@ -90,7 +90,7 @@ namespace Brimeto.Csi.IO.WinCE
             using (var key = Registry.LocalMachine.OpenSubKey("Software\\Microsoft\\Bluetooth\\device", false))
             {
                 // The registry holds one subkey per paired device under "Software\Microsoft\Bluetooth\device", named by its address and storing its name.
-                if (key == null || key.GetSubKeyNames().Any() == false || key.OpenSubKey("activesync") != null)
+                if (key == null || key.GetSubKeyNames().Any() == false || key.GetSubKeyNames().Contains("activesync", StringComparer.OrdinalIgnoreCase))
                 {
                     // A missing, empty or "activesync"-holding device key means devices are stored
                     // one level down. The activesync and modem subkeys are read instead.
@@ -189,10 +189,11 @@ namespace Brimeto.Csi.IO.WinCE
                 foreach (var address in key.GetSubKeyNames())
                 {
                     // Both names are compared as hex numbers, so case, padding and leading zeros
-                    // do not matter. For example, "0012ab" and "12AB" both give 0x12AB.
+                    // do not matter. For example, "0012ab" and "12AB" both give 0x12AB. A name
+                    // that is not hex matches nothing.
                     var address1 = TryParse(address, NumberStyles.AllowTrailingWhite | NumberStyles.AllowHexSpecifier | NumberStyles.AllowLeadingWhite);
                     var address2 = TryParse(deviceAddress, NumberStyles.AllowTrailingWhite | NumberStyles.AllowHexSpecifier | NumberStyles.AllowLeadingWhite);
-                    if (address1 == address2)
+                    if (address1 != null && address1 == address2)
                     {
                         using (RegistryKey deviceInfo = key.OpenSubKey(address))
                         {
@@ -236,17 +237,17 @@ namespace Brimeto.Csi.IO.WinCE
         /// </summary>
         /// <param name="strVal"></param>
         /// <param name="styles"></param>
-        /// <returns> converted parsed string to unsigned long.</returns>
-        private static ulong TryParse(string strVal, NumberStyles styles)
+        /// <returns> converted parsed string to unsigned long, or null if it can't be parsed.</returns>
+        private static ulong? TryParse(string strVal, NumberStyles styles)
         {
             try
             {
-                // Empty, non-hex and over-64-bit input all end in the catch and give 0.
+                // Empty, non-hex and over-64-bit input all end in the catch and give null.
                 return ulong.Parse(strVal, styles);
             }
             catch (Exception)
             {
-                return 0;
+                return null;
             }
         }
     }
