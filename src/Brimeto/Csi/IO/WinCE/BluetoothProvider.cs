@@ -94,7 +94,7 @@ namespace Brimeto.Csi.IO.WinCE
                 {
                     // A missing, empty or "activesync"-holding device key means devices are stored
                     // one level down. The activesync and modem subkeys are read instead.
-                    return GetBluetoohDeviceListFromActiveSyncAndModem();
+                    return GetBluetoothDeviceListFromActiveSyncAndModem();
                 }
 
                 var deviceInfos = new List<IBluetoothDevice>();
@@ -122,7 +122,7 @@ namespace Brimeto.Csi.IO.WinCE
         /// Get the paired bluetooth devices stored under the activesync and modem registry keys.
         /// </summary>        
         /// <returns></returns>
-        private static IEnumerable<IBluetoothDevice> GetBluetoohDeviceListFromActiveSyncAndModem()
+        private static IEnumerable<IBluetoothDevice> GetBluetoothDeviceListFromActiveSyncAndModem()
         {
             // Keyed by address so a device listed under both activesync and modem is reported
             // once. The activesync entry wins because it is read first.
