@@ -191,17 +191,16 @@ namespace Brimeto.Csi.IO.WinCE
                     // Both names are compared as hex numbers, so case, padding and leading zeros
                     // do not matter. For example, "0012ab" and "12AB" both give 0x12AB. A name
                     // that is not hex matches nothing.
-                    var address1 = TryParse(address, NumberStyles.AllowTrailingWhite | NumberStyles.AllowHexSpecifier | NumberStyles.AllowLeadingWhite);
-                    var address2 = TryParse(deviceAddress, NumberStyles.AllowTrailingWhite | NumberStyles.AllowHexSpecifier | NumberStyles.AllowLeadingWhite);
-                    if (address1 != null && address1 == address2)
+                    var parsedPortAddress = TryParse(address, NumberStyles.AllowTrailingWhite | NumberStyles.AllowHexSpecifier | NumberStyles.AllowLeadingWhite);
+                    var parsedDeviceAddress = TryParse(deviceAddress, NumberStyles.AllowTrailingWhite | NumberStyles.AllowHexSpecifier | NumberStyles.AllowLeadingWhite);
+                    if (parsedPortAddress != null && parsedPortAddress == parsedDeviceAddress)
                     {
                         using (RegistryKey deviceInfo = key.OpenSubKey(address))
                         {
-                            var devicePort = deviceInfo.GetValue("Port");
-                            var devicePortStr = devicePort as string;
+                            var devicePort = deviceInfo.GetValue("Port") as string;
                             // Registry port strings can carry trailing null characters. For
                             // example, "COM5\0" becomes "COM5".
-                            cePort = TruncateAtZeros(devicePortStr);
+                            cePort = TruncateAtZeros(devicePort);
                         }
                     }
                 }
