@@ -200,7 +200,7 @@ namespace Brimeto.Csi.IO.WinCE
                             var devicePort = deviceInfo.GetValue("Port") as string;
                             // Registry port strings can carry trailing null characters. For
                             // example, "COM5\0" becomes "COM5".
-                            cePort = TruncateAtZeros(devicePort);
+                            cePort = RemoveNullCharacters(devicePort);
                         }
                     }
                 }
@@ -213,13 +213,12 @@ namespace Brimeto.Csi.IO.WinCE
         /// <summary>
         /// Removes all null characters from the port name read from the registry.
         /// </summary>
-        /// <param name="portN"></param>
+        /// <param name="portName"></param>
         /// <returns></returns>
-        private static string TruncateAtZeros(string portN)
+        private static string RemoveNullCharacters(string portName)
         {
-            var portNArr = portN.ToCharArray();
             var newPort = "";
-            foreach (var c in portNArr)
+            foreach (var c in portName)
             {
                 if (c != '\0')
                 {
