@@ -131,8 +131,7 @@ namespace Brimeto.Csi.IO.WinCE
             GetBluetoothDeviceListFromReg("SOFTWARE\\Microsoft\\Bluetooth\\device\\activesync", dictionary);            
             GetBluetoothDeviceListFromReg("SOFTWARE\\Microsoft\\Bluetooth\\device\\modem", dictionary);
             
-            var deviceInfos = new List<IBluetoothDevice>(dictionary.Values);
-            return deviceInfos;        
+            return new List<IBluetoothDevice>(dictionary.Values);
         }
 
         /// <summary>
